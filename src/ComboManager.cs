@@ -73,7 +73,7 @@ public class ComboManager : MonoBehaviour
     public Sprite patienceFaceLow;
     public Sprite patienceFaceMid;
     public Sprite patienceFaceHigh;
-    public SaveData gameSaveData;
+    public PlayerData gameSaveData;
 
     // Misc buttons
     public Button saveButton;

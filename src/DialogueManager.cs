@@ -200,10 +200,10 @@ public class DialogueManager : MonoBehaviour {
 
     public void StartDialogue(Dialogue dialogue) {
         dialogueContinueButton.gameObject.SetActive(true);
-        // A dialogue that arrives while another runs is enqueued, but the code still goes on to
-        // replace the running one at once.
+        // A dialogue that arrives while another runs waits its turn; EndDialogue starts it.
         if (isDialogueRunning) {
             queuedDialogues.Enqueue(dialogue);
+            return;
         }
         isDialogueRunning = true;
         Animator dialogueAnimator = dialogueWindow.GetComponent<Animator>();
@@ -239,6 +239,9 @@ public class DialogueManager : MonoBehaviour {
         }
         else if (currentDialogue.triggerType == DialogueTriggerType.OnRatingEnd) {
             FindObjectOfType<ComboManager>().EndLevel();
+        }
+        if (!isDialogueRunning && queuedDialogues.Count > 0) {
+            StartDialogue(queuedDialogues.Dequeue());
         }
     }
 
