@@ -31,13 +31,18 @@ public static class Host
         Engine.Frame();
     }
 
-    /// <summary>Runs one command, then one frame. False on quit.</summary>
+    /// <summary>Runs one command in a frame of its own. False on quit.</summary>
     public static bool Run(string line)
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0) return true;
+        if (words.Length > 0 && words[0] == "quit") return false;
+        if (words.Length > 0) Engine.Frame(() => Execute(words, line));
+        return true;
+    }
+
+    static void Execute(string[] words, string line)
+    {
         string verb = words[0];
-        if (verb == "quit") return false;
         try {
             if (verb == "show" && words.Length <= 2) Console.Write(Show(words.Length == 2 ? Find(words[1]) : null));
             else if (verb == "click" && words.Length == 2) Click(Find(words[1]), 1);
@@ -50,8 +55,6 @@ public static class Host
         catch (ArgumentException e) { Console.WriteLine(e.Message); }
         catch (FormatException) { Console.WriteLine("not a number in: " + line); }
         catch (NullReferenceException) { Console.WriteLine("nothing there to use: " + line); }
-        Engine.Frame();
-        return true;
     }
 
     public static void Wait(float seconds)

@@ -11,7 +11,10 @@ public class JobTests : Play
     public void StartLoadsTheSaveTheVolumesAndTheSceneMusic()
     {
         var data = new PlayerData();
-        data.AddLevelRating("level1", new Compound("brick", "Fired Brick", "Brick", ",solid,", "earth", ""), 2);
+        var brick = new Compound("brick", "Fired Brick", "Brick", ",solid,", "earth", "");
+        data.AddLevelRating("level1", brick, 2);
+        data.AddKnownCompound(brick);
+        data.AddKnownCombo(new Combo(brick, brick, brick));
         SaveSystem.SavePlayerData(data);
         PlayerPrefs.SetFloat("MusicVolume", 0.25f);
         Restart();
@@ -19,6 +22,8 @@ public class JobTests : Play
 
         Assert.Equal("MapMenu", SceneManager.GetActiveScene().name);
         Assert.Equal(2, Data.GetLevelRating("level1"));
+        Assert.Equal("brick", Data.knownCompounds[0].compoundNameId);
+        Assert.Equal("brick", Data.knownCombos[0].result.compoundNameId);
         Assert.Contains("BGMController audio(Map, volume 0.25, playing)", Show("SceneController"));
         Assert.Contains("BGAController audio(Town, volume 0.5, playing)", Show("SceneController"));
     }

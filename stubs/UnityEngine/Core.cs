@@ -190,10 +190,12 @@ namespace UnityEngine
             return prefab;
         }
 
-        public static void Frame()
+        /// <summary>One frame. The player's input, if any, comes after Start and before Update, as Unity's event system does.</summary>
+        public static void Frame(Action input = null)
         {
             Time.time = ++frames * FrameSeconds;
             foreach (var b in Behaviours()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+            input?.Invoke();
             foreach (var b in Behaviours()) if (b.started && b.isActiveAndEnabled) Call(b, "Update");
             foreach (var b in Behaviours()) {
                 foreach (var c in b.routines.ToList()) {
