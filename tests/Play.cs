@@ -17,6 +17,7 @@ public abstract class Play : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         Console.SetOut(output);
+        Engine.errors.Clear();
         Restart();
     }
 

@@ -212,7 +212,6 @@ namespace UnityEngine
         {
             foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
             destroyQueue.Clear();
-            errors.Clear();
             pendingScene = null;
         }
 
