@@ -95,6 +95,7 @@ public class ComboManager : MonoBehaviour
         if (instance != null && instance != this) {
             // Destroy self because only one needs to exist
             Destroy(this.gameObject);
+            return;
         }
         instance = this;
     }

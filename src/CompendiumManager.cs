@@ -40,9 +40,9 @@ public class CompendiumManager : MonoBehaviour
         // Destroy instance if it's already there and it's not this
         if (instance != null && instance != this)
         {
-            // The duplicate object is destroyed, but the assignment below still runs, so the
-            // newest instance wins the static field.
+            // The duplicate object is destroyed and the first instance keeps the static field.
             Destroy(gameObject);
+            return;
         }
 
         // Set instance
@@ -58,10 +58,10 @@ public class CompendiumManager : MonoBehaviour
         // Open Compendium On Click
         compendiumButton.onClick.AddListener(OpenCompendium);
 
-        // The exit button only drops the animator flag; unlike CloseCompendium it leaves vertical
-        // scrolling enabled.
+        // The exit button closes the window and, as CloseCompendium does, stops its scrolling.
         compendiumExitButton.onClick.AddListener(() =>
         {
+            compendiumWindow.vertical = false;
             compendiumWindowAnimator.SetBool("open", false);
         });
     }

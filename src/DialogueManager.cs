@@ -110,7 +110,7 @@ public class DialogueManager : MonoBehaviour {
     // Triggers
     public void OnCompoundCreate(string compoundId) {
         // Lookup order: exact compound id, then a "[trait]" match on the compound's category
-        // traits, then the first dialogue with no compound triggers at all.
+        // traits, then the first dialogue with no compound triggers at all; each must meet its prereqs.
         Dialogue triggerDialogue = onCompoundCreateDialogues.Find(d => d.compoundTriggers.Contains(compoundId) && CheckDialoguePrereqs(d));
         if (triggerDialogue == null) {
             triggerDialogue = FindAltTriggerInDialogue(compoundId, DialogueTriggerType.OnCompoundCreate);
@@ -119,7 +119,7 @@ public class DialogueManager : MonoBehaviour {
         // whichever dialogue is chosen.
         currentCompoundTrigger = compoundId;
         if (triggerDialogue == null) {
-            triggerDialogue = onCompoundCreateDialogues.Find(d => d.compoundTriggers.Count == 0);  // first all-triggered dialogue in list
+            triggerDialogue = onCompoundCreateDialogues.Find(d => d.compoundTriggers.Count == 0 && CheckDialoguePrereqs(d));  // first all-triggered dialogue in list
         }
         if (triggerDialogue != null) {
             StartDialogue(triggerDialogue);
@@ -135,7 +135,7 @@ public class DialogueManager : MonoBehaviour {
         }
         currentCompoundTrigger = compoundId;
         if (triggerDialogue == null) {
-            triggerDialogue = onPresentationDialogues.Find(d => d.compoundTriggers.Count == 0);  // first all-triggered dialogue in list
+            triggerDialogue = onPresentationDialogues.Find(d => d.compoundTriggers.Count == 0 && CheckDialoguePrereqs(d));  // first all-triggered dialogue in list
         }
         // Presentations always play something; the default dialogue gets the compound id added so
         // it counts as triggered by it.
@@ -179,7 +179,7 @@ public class DialogueManager : MonoBehaviour {
         }
         currentCompoundTrigger = compoundId;
         if (triggerDialogue == null) {
-            triggerDialogue = onAddToBoardDialogues.Find(d => d.compoundTriggers.Count == 0);  // first all-triggered dialogue in list
+            triggerDialogue = onAddToBoardDialogues.Find(d => d.compoundTriggers.Count == 0 && CheckDialoguePrereqs(d));  // first all-triggered dialogue in list
         }
         if (triggerDialogue != null) {
             StartDialogue(triggerDialogue);
@@ -491,6 +491,9 @@ public class DialogueManager : MonoBehaviour {
             return;
         }
         if (dc.type == DialogueComponentType.SFX) {
+            return;
+        }
+        if (dc.type == DialogueComponentType.Condition) {
             return;
         }
 

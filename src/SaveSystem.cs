@@ -17,7 +17,7 @@ public static class SaveSystem
     public static void SavePlayerData (PlayerData data)
     {
         BinaryFormatter formatter = new BinaryFormatter();
-        FileStream stream = new FileStream(Application.persistentDataPath + "/playerdata.ugu", FileMode.Create);
+        using FileStream stream = new FileStream(Application.persistentDataPath + "/playerdata.ugu", FileMode.Create);
 
         try
         {
@@ -45,7 +45,7 @@ public static class SaveSystem
             try
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream stream = new FileStream(path, FileMode.Open);
+                using FileStream stream = new FileStream(path, FileMode.Open);
 
                 PlayerData data = null;
                 if (stream.Length != 0)
@@ -55,6 +55,10 @@ public static class SaveSystem
 
                 stream.Close();
 
+                if (data == null)
+                {
+                    return null;
+                }
                 if (data.knownCombos == null)
                 {
                     data.knownCombos = new List<Combo>();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -102,6 +103,9 @@ public class RuleTests : Play
             Talk();
             return text;
         }
+        var unmet = new Dialogue { triggerType = DialogueTriggerType.OnCompoundCreate, prereqPatienceMinimum = 99 };
+        unmet.content.Add(new DialogueComponent { type = DialogueComponentType.Text, textContent = "Not yet." });
+        ((List<Dialogue>)typeof(DialogueManager).GetField("onCompoundCreateDialogues", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialogue)).Insert(0, unmet);
         Assert.Contains("A brick! Show me.", Said("brick"));
         Assert.Contains("Something solid.", Said("brick"));
         Assert.Contains("Interesting...", Said("brick"));
