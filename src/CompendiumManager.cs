@@ -58,12 +58,8 @@ public class CompendiumManager : MonoBehaviour
         // Open Compendium On Click
         compendiumButton.onClick.AddListener(OpenCompendium);
 
-        // The exit button closes the window and, as CloseCompendium does, stops its scrolling.
-        compendiumExitButton.onClick.AddListener(() =>
-        {
-            compendiumWindow.vertical = false;
-            compendiumWindowAnimator.SetBool("open", false);
-        });
+        // Close Compendium On Exit Click
+        compendiumExitButton.onClick.AddListener(CloseCompendium);
     }
 
     // Update is called once per frame
