@@ -160,8 +160,8 @@ public class CompendiumManager : MonoBehaviour
 
             GameObject o = Instantiate(lookupRecipePrefab);
 
-            CompendiumLookupRecipeManager temp = o.GetComponentInChildren<CompendiumLookupRecipeManager>();
-            temp.UpdateRecipe(recipe.comp1.compoundNameId, recipe.comp2.compoundNameId);
+            CompendiumLookupRecipeManager clrm = o.GetComponentInChildren<CompendiumLookupRecipeManager>();
+            clrm.UpdateRecipe(recipe.comp1.compoundNameId, recipe.comp2.compoundNameId);
 
             o.transform.SetParent(currentRowObject.transform);
             o.transform.localScale = new Vector3(1, 1, 1);
@@ -191,8 +191,8 @@ public class CompendiumManager : MonoBehaviour
 
             GameObject o = Instantiate(lookupRecipePrefab);
 
-            CompendiumLookupRecipeManager temp = o.GetComponentInChildren<CompendiumLookupRecipeManager>();
-            temp.UpdateRecipe(traitRecipe.comp1, traitRecipe.comp2);
+            CompendiumLookupRecipeManager clrm = o.GetComponentInChildren<CompendiumLookupRecipeManager>();
+            clrm.UpdateRecipe(traitRecipe.comp1, traitRecipe.comp2);
 
             o.transform.SetParent(currentRowObject.transform);
             o.transform.localScale = new Vector3(1, 1, 1);
@@ -253,24 +253,24 @@ public class CompendiumManager : MonoBehaviour
             cdh.enabled = true;
 
             // Update name and image
-            CompendiumCompoundManager cfm = o.GetComponent<CompendiumCompoundManager>();
+            CompendiumCompoundManager ccm = o.GetComponent<CompendiumCompoundManager>();
             TextMeshProUGUI nameText = o.GetComponentInChildren<TextMeshProUGUI>();
             // Discovered compounds show name and image; known but undiscovered ones show both but
             // are marked undiscovered; all others show as unknown.
             if (ComboManager.instance.discoveredCompounds.Exists((c) => c.compoundNameId == compound.Value.compoundNameId))
             {
                 nameText.text = cmb.fullName;
-                cfm.SetImage(compound.Value.compoundNameId);
+                ccm.SetImage(compound.Value.compoundNameId);
             }
             else if (SceneController.instance.playerData.knownCompounds.Exists((c) => c.compoundNameId == compound.Value.compoundNameId))
             {
                 nameText.text = cmb.fullName;
-                cfm.SetImage(compound.Value.compoundNameId);
-                cfm.SetUndiscovered();
+                ccm.SetImage(compound.Value.compoundNameId);
+                ccm.SetUndiscovered();
             }
             else
             {
-                cfm.SetUnknown();
+                ccm.SetUnknown();
             }
 
             // Set parent and clean scale
