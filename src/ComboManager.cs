@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ComboManager : MonoBehaviour
 {
-    // The dragged shit stuff
+    // Singleton instance
     public static ComboManager instance;
     /// <summary>
     /// Keyed by compoundNameId. If the data file repeats an id, the later entry replaces the
@@ -272,14 +272,14 @@ public class ComboManager : MonoBehaviour
         // array before all are hidden, and the later loop reuses the array to show them again.
         GameObject[] baseCompoundIcons = GameObject.FindGameObjectsWithTag("EleBubble");
         foreach (GameObject bubble in baseCompoundIcons) {
-            bubble.gameObject.SetActive(false);
+            bubble.SetActive(false);
         }
 
         for (int i = 0; i < startingCompoundIds.Count; i++) { // for each compound in the array
             SceneController.instance.playerData.AddKnownCompound(compounds[startingCompoundIds[i]]);
             foreach (GameObject bubble in baseCompoundIcons) { // for each base element bubble in the scene
                 if (bubble.name.Contains((i + 1).ToString())) { // assuming there is a bubble for every element in the array
-                    bubble.gameObject.SetActive(true);
+                    bubble.SetActive(true);
                     CompoundMB compMB = bubble.GetComponentInChildren<CompoundMB>();
                     compMB.SetFromCompound(compounds[startingCompoundIds[i]]);
 

@@ -153,7 +153,7 @@ public class DialogueManager : MonoBehaviour {
     public void OnRatingEnd(string starRating) {
         // Ratings are matched as strings, so the rating triggers must hold the exact same text as
         // the rating passed in.
-        Dialogue triggerDialogue = onRatingEndDialogues.Find(d => d.ratingTriggers.Exists(r => r == starRating.ToString()) && CheckDialoguePrereqs(d));
+        Dialogue triggerDialogue = onRatingEndDialogues.Find(d => d.ratingTriggers.Exists(r => r == starRating) && CheckDialoguePrereqs(d));
         if (triggerDialogue == null) {
             triggerDialogue = Dialogue.GetDefaultRatingDialogue();
         }
