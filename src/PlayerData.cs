@@ -59,7 +59,7 @@ public class PlayerData
 
     public void AddKnownComboAlt(ComboAlt comboAlt)
     {
-        // Don't add the same confusion twice
+        // Don't add the same alt combo twice
         if (!knownComboAlts.Exists(c => ComboAlt.IsEqual(c, comboAlt)))
         {
             knownComboAlts.Add(comboAlt);
